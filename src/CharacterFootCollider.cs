@@ -1,0 +1,18 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class CharacterFootCollider : MonoBehaviour 
+{
+	public CharacterManager cm;
+
+	void OnTriggerEnter(Collider coll)
+	{
+		// Every trigger hit goes to the manager, which raises OnCollisions. cm must be assigned.
+		cm.Colliso (coll);
+	}
+
+	void OnTriggerExit(Collider coll)
+	{
+
+	}
+}

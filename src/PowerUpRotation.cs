@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class PowerUpRotation : MonoBehaviour 
+{
+	public bool reverse;
+
+	public float rotationSpeed = 99f;
+
+
+
+	// Update is called once per frame
+	void Update ()
+	{
+		// Spins about local y at rotationSpeed degrees per second; reverse flips the direction and
+		// keeps the speed value.
+		if (reverse)
+			transform.Rotate(new Vector3(0, 1, 0) * Time.deltaTime * -rotationSpeed);
+
+		else
+			transform.Rotate(new Vector3(0, 1, 0) * Time.deltaTime * rotationSpeed);
+	}
+
+	public void SetRotationSpeed(float speed)
+	{
+		rotationSpeed = speed;
+	}
+
+	public void SetReverse(bool reverse)
+	{
+		this.reverse = reverse;
+	}
+}

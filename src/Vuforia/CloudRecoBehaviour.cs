@@ -1,0 +1,12 @@
+using UnityEngine;
+using Vuforia;
+
+namespace Vuforia
+{
+    /// <summary>
+    /// A concrete class so the component can be attached; it adds nothing to its base.
+    /// </summary>
+    public class CloudRecoBehaviour : CloudRecoAbstractBehaviour
+    {
+    }
+}
