@@ -41,7 +41,7 @@ public class Bonus : MonoBehaviour
 		}
 		// Only z changes, so the item travels straight to the end point's depth.
 		endPos = new Vector3 (transform.position.x, transform.position.y, end.position.z);
-		if (PlayerPrefs.GetInt ("MrDayIsGold", 0) == 1 && renderer != null) {
+		if (PlayerPrefs.GetInt ("ValreZaIsGold", 0) == 1 && renderer != null) {
 			renderer.material = MainManager.goldMaterial;
 		}
 	}
@@ -95,7 +95,7 @@ public class Bonus : MonoBehaviour
 			plusOneGO.GetComponent <Renderer>().material.DOFade (0.0f, 2.0f);
 		} else {
 
-			if (PlayerPrefs.GetInt ("MrDayIsGold", 0) == 1) {
+			if (PlayerPrefs.GetInt ("ValreZaIsGold", 0) == 1) {
 				ps.startColor = new Color (0.81f, 0.68f, 0.0f);
 			}
 

@@ -18,6 +18,10 @@ public class BonusManager : MonoBehaviour
 
 	public void StarsPlay()
 	{
+		if (!isAddingStars) {
+			isAddingStars = true;
+			StartCoroutine (StarsPlaying ());
+		}
 	}
 
 	private IEnumerator StarsPlaying()
@@ -48,7 +52,7 @@ public class BonusManager : MonoBehaviour
 	void Update()
 	{
 		if (MainManager.isPlaying) {
-			if (PlayerPrefs.GetInt ("MrDayIsGold", 0) == 1) {
+			if (PlayerPrefs.GetInt ("ValreZaIsGold", 0) == 1) {
 				// The rounded time stays on a multiple of 15 for about a second, from 14.5 to
 				// 15.5. The flag stops that second from starting extra runs.
 				if (Mathf.RoundToInt (Time.realtimeSinceStartup) % 15 == 0) {

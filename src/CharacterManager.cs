@@ -93,7 +93,7 @@ public class CharacterManager : MonoBehaviour
 
 	public void ActivateGold()
 	{
-		if (PlayerPrefs.GetInt ("MrDayIsGold", 0) == 1) {
+		if (PlayerPrefs.GetInt ("ValreZaIsGold", 0) == 1) {
 			ActivateGold (true);
 		} else {
 			ActivateGold (false);

@@ -208,6 +208,7 @@ public class GameController : MonoBehaviour
 
 				enemySpawner.Pause ();
 				coinSpawner.Pause ();
+				FreezeAllBarrelsAndCoins ();
 
 				gameMessages.ShowInstructions ();
 				
@@ -225,6 +226,7 @@ public class GameController : MonoBehaviour
 
 				enemySpawner.Unpause ();
 				coinSpawner.Unpause ();
+				UnfreezeAllBarrelsAndCoins ();
 
 				gameMessages.HideInstructions ();
 
@@ -342,9 +344,12 @@ public class GameController : MonoBehaviour
 
 			case GameState.WIN_CAMERA_2:
 			{
-				// Runs every frame until something else sets the state.
+				// Runs every frame until a tap offers a new round.
 				gameMessages.HideCamera1Message();
 				gameMessages.ShowCamera2Message();
+
+				if (Input.touchCount > 0 || Input.GetMouseButtonUp(0))
+					current_state = GameState.WIN_TO_READY;
 				break;
 			}
 
@@ -398,14 +403,29 @@ public class GameController : MonoBehaviour
 
 	public void FreezeAllBarrelsAndCoins()
 	{
+		foreach (EnemyBarrelController barrel in FindObjectsOfType<EnemyBarrelController>())
+			barrel.Pause ();
+
+		foreach (CoinController coin in FindObjectsOfType<CoinController>())
+			coin.Pause ();
 	}
 
 	public void UnfreezeAllBarrelsAndCoins()
 	{
+		foreach (EnemyBarrelController barrel in FindObjectsOfType<EnemyBarrelController>())
+			barrel.Unpause ();
+
+		foreach (CoinController coin in FindObjectsOfType<CoinController>())
+			coin.Unpause ();
 	}
 
 	public void DestroyAllBarrelsAndCoins()
 	{
+		foreach (EnemyBarrelController barrel in FindObjectsOfType<EnemyBarrelController>())
+			Destroy (barrel.gameObject);
+
+		foreach (CoinController coin in FindObjectsOfType<CoinController>())
+			Destroy (coin.gameObject);
 	}
 
 	// ---------- public interface ----------

@@ -552,6 +552,12 @@ public class MainManager : MonoBehaviour
 					PlayerPrefs.Save();
 
 					cm.ActivateGold(false);
+					foreach(Obstacle o in FindObjectsOfType<Obstacle>()){
+						o.ChangeFromGold();
+					}
+					foreach(Bonus b in FindObjectsOfType<Bonus>()){
+						b.ChangeFromGold();
+					}
 					PlayMusic(MusicType.GameMusic);
 
 					hitted ++;
@@ -877,10 +883,10 @@ public class MainManager : MonoBehaviour
 		// The new fence piece is placed four 10-unit steps behind its start point, just past the
 		// four created in CreateFence.
 		if(left){
-			tmpFence.transform.position = fenceInitR.transform.position - 
+			tmpFence.transform.position = fenceInitL.transform.position - 
 				(new Vector3(0,0,1) * 10 * 4);	
 		}else{
-			tmpFence.transform.position = fenceInitL.transform.position - 
+			tmpFence.transform.position = fenceInitR.transform.position - 
 				(new Vector3(0,0,1) * 10 * 4);
 		}
 		tmpFence.GetComponent<FenceItem>().isLeft = left;

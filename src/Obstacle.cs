@@ -39,7 +39,7 @@ public class Obstacle : MonoBehaviour {
 
 		// When the flag is 1, every material slot gets the shared gold material; ChangeFromGold
 		// puts back the inspector array.
-		if (PlayerPrefs.GetInt("MrDayIsGold", 0) == 1)
+		if (PlayerPrefs.GetInt("ValreZaIsGold", 0) == 1)
 		{
 			Material[] newMaterials = new Material[renderer.materials.Length];
 			
@@ -112,7 +112,7 @@ public class Obstacle : MonoBehaviour {
 
 		Debug.Log ("Obstacle :: HitObstacle :: " + gameObject.name + " | " + ps.startLifetime);
 
-		if (PlayerPrefs.GetInt("MrDayIsGold", 0) == 1)
+		if (PlayerPrefs.GetInt("ValreZaIsGold", 0) == 1)
 		{
 			ps.startColor = new Color (0.81f, 0.68f, 0f);//gold
 		}
