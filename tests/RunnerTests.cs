@@ -182,16 +182,39 @@ public class RunnerTests
 		Assert.Equal(100000, PlayerPrefs.GetInt("ValreZaRecordScore", 0));
 	}
 
+	static int Stars(System.Collections.Generic.HashSet<Bonus> seen)
+	{
+		foreach (Bonus b in UnityEngine.Object.FindObjectsOfType<Bonus>())
+			if (b.gameObject.name == "Star(Clone)")
+				seen.Add(b);
+		return seen.Count;
+	}
+
 	[Fact]
 	public void R9_AGoldRunIsGoldUntilItsFirstHitAndEndsAtTheSecond()
 	{
-		Host h = Play.Running(true);
+		Host h = Play.Runner();
+		h.Do("track", "camera 30 90", "wait 5.3", "click codice", "type 8127", "click CheckCode");
+		// The run starts a second before the timed stars of each fifteenth second.
+		Assert.True(h.PlayUntil(() => Mathf.RoundToInt(Time.realtimeSinceStartup) % 15 == 11, 16));
+		h.Do("click countdown", "wait 3.2");
 		Assert.Equal(1, Play.Count("Sound: musicGold (loop)"));
 		Assert.Equal("M_Gold", h.main.cm.characterRenderer.materials[0].name);
-		Assert.True(h.PlayUntil(() => Play.Shows("Star(Clone)"), 20, true));
+		var seen = new System.Collections.Generic.HashSet<Bonus>();
+		Assert.True(h.PlayUntil(() => Stars(seen) > 0, 2.5f, true));
+		// Stars the game sends: five, half a second apart, and none more while they come.
+		Assert.True(h.PlayUntil(() => Stars(seen) == 5, 2.2f, true));
+		h.Do("wait 0.6");
+		h.main.bm.StarsPlay();
+		h.main.bm.StarsPlay();
+		h.PlayUntil(() => Stars(seen) > 10, 2.3f, true);
+		Assert.Equal(10, Stars(seen));
+
 		Assert.True(h.PlayUntil(() => Play.Ahead<Obstacle>(h, 2, 25, 2), 10, true));
 		foreach (Obstacle o in UnityEngine.Object.FindObjectsOfType<Obstacle>())
 			Assert.Equal("M_Gold", o.GetComponent<Renderer>().material.name);
+		foreach (Bonus b in UnityEngine.Object.FindObjectsOfType<Bonus>())
+			Assert.True(b.renderer.material.name == "M_Gold" || b.transform.position.z < -29);
 
 		Assert.True(h.PlayUntil(() => Play.Count("Sound: soundHitGold") == 1, 10));
 		Assert.True(MainManager.isPlaying);
