@@ -29,7 +29,7 @@ namespace UnityEngine
 		{
 			GameObject copy = Engine.Clone((GameObject)(Object)original);
 			copy.transform.position = position;
-			copy.transform.eulerAngles = rotation.euler;
+			copy.transform.eulerAngles = Vector3.zero;
 			return (T)(Object)copy;
 		}
 

@@ -44,10 +44,9 @@ namespace UnityEngine
 		public override string ToString() { return "(" + x.ToString("0.##") + ", " + y.ToString("0.##") + ", " + z.ToString("0.##") + ")"; }
 	}
 
-	// Only the identity rotation is used; it is kept as euler angles.
+	// Only the identity rotation is used.
 	public struct Quaternion
 	{
-		internal Vector3 euler;
 		public static Quaternion identity { get { return new Quaternion(); } }
 	}
 
