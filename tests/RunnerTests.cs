@@ -148,7 +148,9 @@ public class RunnerTests
 		Assert.True(h.PlayUntil(() => h.main.GUI_Bonus.text != "0", 40, true));
 		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, 10));
 		Assert.Equal(1, Play.Count("Sound: soundHit"));
-		int score = int.Parse(h.main.GUI_PEnd_km.text) * int.Parse(h.main.GUI_PEnd_c.text);
+		// The end page copies the distance and bonuses shown before the hit's frame counted them;
+		// the game shows the ones the score is made from once that frame's Update has run.
+		int score = int.Parse(h.main.GUI_Km.text) * int.Parse(h.main.GUI_Bonus.text);
 		Assert.Equal(score.ToString(), h.main.GUI_PEnd_score.text);
 		Assert.Equal("GRANDE! NUOVO RECORD!", h.main.GUI_ResultPhrase.text);
 		Assert.False(Play.Shows("GUI_PEnd"));
