@@ -80,12 +80,11 @@ public class BarrelTests
 	public void B5_ADiveLetsABarrelRollUnder()
 	{
 		Host h = Playing();
-		Assert.True(h.PlayUntil(() => Play.Ahead<EnemyBarrelController>(h, 1.3f, 1.7f, 0), 8));
+		Assert.True(h.PlayUntil(() => Play.Ahead<EnemyBarrelController>(h, 1, 2, 0), 8));
 		h.Do("tap");
 		Assert.Equal(1, Play.Count("Sound: Jump"));
-		h.Do("wait 0.9");
+		Assert.True(h.PlayUntil(() => Play.Ahead<EnemyBarrelController>(h, -3, -0.8f, 0), 1.5f));
 		Assert.Equal(State.PLAY, h.game.current_state);
-		Assert.True(Play.Ahead<EnemyBarrelController>(h, -3, -0.8f, 0));
 	}
 
 	[Fact]
@@ -118,8 +117,8 @@ public class BarrelTests
 		Assert.Equal(1, Play.Count("Sound: Pain"));
 		h.Do("wait 1");
 		Assert.Equal(State.ENDING, h.game.current_state);
-		h.Do("wait 0.7");
-		Assert.Equal(State.END, h.game.current_state);
+		// The frame after the one that finds the sound over shows the end.
+		Assert.True(h.PlayUntil(() => h.game.current_state == State.END, 1));
 		Assert.True(h.game.pointsController.points < 500);
 		Assert.True(Play.Shows("EndMessage"));
 		Assert.Empty(Barrels);

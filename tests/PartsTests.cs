@@ -38,6 +38,7 @@ public class PartsTests
 		Cartellone billboard = new GameObject("Cartellone").AddComponent<Cartellone>();
 		MainManager.isPlaying = true;
 		MainManager.numberTranslationVelocity = 10;
+		float start = Time.time;
 		try
 		{
 			h.Do("wait 0.5");
@@ -46,11 +47,14 @@ public class PartsTests
 		{
 			MainManager.isPlaying = false;
 		}
-		Assert.InRange(forward.transform.eulerAngles.y, 30, 70);
-		Assert.InRange(back.transform.eulerAngles.y, 290, 330);
-		Assert.InRange(turning.transform.eulerAngles.x, 8, 18);
-		Assert.InRange(sky.GetComponent<Renderer>().sharedMaterial.mainTextureOffset.x, 0.3f, 0.7f);
-		Assert.InRange(billboard.transform.position.z, 3, 7);
+		// Each moves by its rate for the game time that passed: half a second, or more when the
+		// last frame was longer.
+		float t = Time.time - start;
+		Assert.InRange(forward.transform.eulerAngles.y, 60 * t, 140 * t);
+		Assert.InRange(back.transform.eulerAngles.y, 360 - 140 * t, 360 - 60 * t);
+		Assert.InRange(turning.transform.eulerAngles.x, 16 * t, 36 * t);
+		Assert.InRange(sky.GetComponent<Renderer>().sharedMaterial.mainTextureOffset.x, 0.6f * t, 1.4f * t);
+		Assert.InRange(billboard.transform.position.z, 6 * t, 14 * t);
 	}
 
 	[Fact]

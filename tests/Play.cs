@@ -60,21 +60,32 @@ static class Play
 		return Array.FindAll(Log.ToString().Split('\n'), l => l == line).Length;
 	}
 
-	// Through the first-time instructions to the start page, then (with the gold code if asked)
-	// the countdown to the run.
-	public static Host Running(bool gold = false)
+	// Through the first-time instructions to the start page: they end on the real clock, five
+	// seconds after the first frame that finds the target, however long that frame was.
+	public static Host Started()
 	{
 		Host h = Runner();
-		h.Do("track", "camera 30 90", "wait 5.3");
+		h.Do("track", "camera 30 90");
+		Assert.True(h.PlayUntil(() => Shows("GUI_PStart"), 6));
+		return h;
+	}
+
+	// From the start page (with the gold code if asked) through the countdown to the run. Each of
+	// its three seconds ends with the frame that passes it, so a longer frame makes it later.
+	public static Host Running(bool gold = false)
+	{
+		Host h = Started();
 		if (gold)
 			h.Do("click codice", "type 8127", "click CheckCode");
-		h.Do("click countdown", "wait 3.2");
-		Assert.True(MainManager.isPlaying);
+		h.Do("click countdown");
+		Assert.True(h.PlayUntil(() => MainManager.isPlaying, 4.5f));
 		return h;
 	}
 
 	// Plays on until the condition holds, within the seconds given, jumping over each obstacle
-	// that comes (runner) or diving over each barrel (barrel game) if asked.
+	// that comes (runner) or diving over each barrel (barrel game) if asked. Each window is wider
+	// than a frame of a third of a second carries an obstacle or barrel, so none passes it unseen,
+	// and one such frame, before the jump or dive or as it starts, still leaves it up in time.
 	public static bool PlayUntil(this Host h, Func<bool> until, float seconds, bool dodge = false)
 	{
 		float end = Time.time + seconds;
@@ -82,7 +93,7 @@ static class Play
 		{
 			if (Time.time > end)
 				return false;
-			bool comes = h.main ? Ahead<Obstacle>(h, 2, 6, 2) && !h.main.isJumping : Ahead<EnemyBarrelController>(h, 1.3f, 1.7f, 0);
+			bool comes = h.main ? Ahead<Obstacle>(h, 2, 6, 2) && !h.main.isJumping : Ahead<EnemyBarrelController>(h, 1, 2, 0);
 			h.Execute(dodge && comes ? (h.main ? "key Space" : "tap") : "wait 0.01");
 		}
 		return true;

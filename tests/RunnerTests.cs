@@ -9,6 +9,10 @@ public class RunnerTests
 {
 	static int Obstacles { get { return UnityEngine.Object.FindObjectsOfType<Obstacle>().Length; } }
 
+	// A frame of a third of a second carries an obstacle past the character without a touch (the
+	// triggers see where things are, not where they went), so a hit is awaited over the next too.
+	const float HitSeconds = 25;
+
 	[Fact]
 	public void R1_InstructionsEndAfterFiveSecondsFoundWithTheCameraInItsWindow()
 	{
@@ -61,8 +65,8 @@ public class RunnerTests
 	[Fact]
 	public void R4_CountdownStartsTheRunAndLosingTheTargetGoesBackToIntro()
 	{
-		Host h = Play.Runner();
-		h.Do("track", "camera 30 90", "wait 5.3", "click countdown");
+		Host h = Play.Started();
+		h.Do("click countdown");
 		Assert.True(Play.Shows("GUI_PCountdown_3"));
 		h.Do("wait 1.1");
 		Assert.True(Play.Shows("GUI_PCountdown_2") && !Play.Shows("GUI_PCountdown_3"));
@@ -81,7 +85,7 @@ public class RunnerTests
 	public void R5_TheRoadScrollsWithItsDistanceFencesBillboardsBannerAndMarker()
 	{
 		Host h = Play.Running();
-		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, 12));
+		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, HitSeconds));
 		int deadAt = int.Parse(h.main.GUI_PEnd_km.text);
 		h.Do("wait 2.1", "click RestartGame", "wait 3.2");
 		Material road = h.main.roadRend.material;
@@ -108,15 +112,20 @@ public class RunnerTests
 	public void R6_AJumpInTimeClearsAnObstacleAndOneTooLateDoesNot()
 	{
 		Host h = Play.Running();
-		Assert.True(h.PlayUntil(() => Play.Ahead<Obstacle>(h, 3, 5, 2), 10));
+		Assert.True(h.PlayUntil(() => Play.Ahead<Obstacle>(h, 2, 6, 2), 10));
 		h.Do("key Space", "wait 0.5", "key Space");
 		Assert.Equal(1, Play.Count("Sound: soundJump"));
 		h.Do("wait 0.6");
 		Assert.True(MainManager.isPlaying);
 		Assert.Equal(0, Play.Count("Sound: soundHit"));
 
-		Assert.True(h.PlayUntil(() => Play.Ahead<Obstacle>(h, 0.5f, 1.25f, 2) || !MainManager.isPlaying, 10));
-		h.Do("key Space", "wait 0.5");
+		// A jump as the obstacle reaches the character comes before the foot is up. When the frame
+		// it starts in is longer, the foot is up first, so the next obstacle gets one too.
+		for (int i = 0; i < 10 && MainManager.isPlaying; i++)
+		{
+			Assert.True(h.PlayUntil(() => Play.Ahead<Obstacle>(h, 0.5f, 1.25f, 2) || !MainManager.isPlaying, HitSeconds));
+			h.Do("key Space", "wait 0.5");
+		}
 		Assert.False(MainManager.isPlaying);
 		Assert.Equal(1, Play.Count("Sound: soundHit"));
 	}
@@ -146,7 +155,7 @@ public class RunnerTests
 		Host h = Play.Running();
 		PlayerPrefs.SetInt("ValreZaRecordScore", 1);
 		Assert.True(h.PlayUntil(() => h.main.GUI_Bonus.text != "0", 40, true));
-		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, 10));
+		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, HitSeconds));
 		Assert.Equal(1, Play.Count("Sound: soundHit"));
 		// The end page copies the distance and bonuses shown before the hit's frame counted them;
 		// the game shows the ones the score is made from once that frame's Update has run.
@@ -166,14 +175,15 @@ public class RunnerTests
 	{
 		Host h = Play.Running();
 		PlayerPrefs.SetInt("ValreZaRecordScore", 100000);
-		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, 12));
+		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, HitSeconds));
 		Assert.True(int.Parse(h.main.GUI_PEnd_score.text) < MainManager.scoreThreshold);
 		Assert.Equal("PUOI FARE DI MEGLIO!", h.main.GUI_ResultPhrase.text);
-		h.Do("wait 2.1", "click RestartGame", "wait 3.2");
+		h.Do("wait 2.1", "click RestartGame");
+		Assert.True(h.PlayUntil(() => MainManager.isPlaying, 4.5f));
 		MainManager.scoreThreshold = 0;
 		try
 		{
-			Assert.True(h.PlayUntil(() => !MainManager.isPlaying, 12));
+			Assert.True(h.PlayUntil(() => !MainManager.isPlaying, HitSeconds));
 			Assert.Equal("BENE! BEL RISULTATO!", h.main.GUI_ResultPhrase.text);
 			Assert.True(h.main.GUI_PEnd_ValreZa.activeSelf);
 		}
@@ -195,21 +205,24 @@ public class RunnerTests
 	[Fact]
 	public void R9_AGoldRunIsGoldUntilItsFirstHitAndEndsAtTheSecond()
 	{
-		Host h = Play.Runner();
-		h.Do("track", "camera 30 90", "wait 5.3", "click codice", "type 8127", "click CheckCode");
-		// The run starts a second before the timed stars of each fifteenth second.
-		Assert.True(h.PlayUntil(() => Mathf.RoundToInt(Time.realtimeSinceStartup) % 15 == 11, 16));
-		h.Do("click countdown", "wait 3.2");
+		Host h = Play.Started();
+		h.Do("click codice", "type 8127", "click CheckCode");
+		// The run starts before the timed stars of each fifteenth second, however late the
+		// countdown ends.
+		Assert.True(h.PlayUntil(() => Mathf.RoundToInt(Time.realtimeSinceStartup) % 15 == 10, 16));
+		h.Do("click countdown");
+		Assert.True(h.PlayUntil(() => MainManager.isPlaying, 4.5f));
 		Assert.Equal(1, Play.Count("Sound: musicGold (loop)"));
 		Assert.Equal("M_Gold", h.main.cm.characterRenderer.materials[0].name);
 		var seen = new System.Collections.Generic.HashSet<Bonus>();
-		Assert.True(h.PlayUntil(() => Stars(seen) > 0, 2.5f, true));
-		// Stars the game sends: five, half a second apart, and none more while they come.
-		Assert.True(h.PlayUntil(() => Stars(seen) == 5, 2.2f, true));
+		Assert.True(h.PlayUntil(() => Stars(seen) > 0, 3, true));
+		// Stars the game sends: five, half a second apart (each half second ends with the frame
+		// that passes it), and none more while they come: a second run would add them in pairs.
+		Assert.True(h.PlayUntil(() => Stars(seen) == 5, 3.5f, true));
 		h.Do("wait 0.6");
 		h.main.bm.StarsPlay();
 		h.main.bm.StarsPlay();
-		h.PlayUntil(() => Stars(seen) > 10, 2.3f, true);
+		Assert.True(h.PlayUntil(() => Stars(seen) >= 10, 3.5f, true));
 		Assert.Equal(10, Stars(seen));
 
 		Assert.True(h.PlayUntil(() => Play.Ahead<Obstacle>(h, 2, 25, 2), 10, true));
@@ -218,7 +231,7 @@ public class RunnerTests
 		foreach (Bonus b in UnityEngine.Object.FindObjectsOfType<Bonus>())
 			Assert.True(b.renderer.material.name == "M_Gold" || b.transform.position.z < -29);
 
-		Assert.True(h.PlayUntil(() => Play.Count("Sound: soundHitGold") == 1, 10));
+		Assert.True(h.PlayUntil(() => Play.Count("Sound: soundHitGold") == 1, HitSeconds));
 		Assert.True(MainManager.isPlaying);
 		Assert.Equal(1, Play.Count("Sound: musicGame (loop)"));
 		Assert.Equal("M_Character", h.main.cm.characterRenderer.materials[0].name);
@@ -228,7 +241,7 @@ public class RunnerTests
 		foreach (Bonus b in UnityEngine.Object.FindObjectsOfType<Bonus>())
 			Assert.Equal(b.mainMaterial, b.renderer.material);
 
-		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, 10));
+		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, HitSeconds));
 		Assert.Equal(1, Play.Count("Sound: soundHit"));
 	}
 
@@ -236,12 +249,12 @@ public class RunnerTests
 	public void R10_RestartClearsTheRunAndCountsDownAgain()
 	{
 		Host h = Play.Running();
-		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, 12));
+		Assert.True(h.PlayUntil(() => !MainManager.isPlaying, HitSeconds));
 		h.Do("wait 2.1", "click RestartGame", "wait 0.1");
 		Assert.True(Play.Shows("GUI_PCountdown_3") && !Play.Shows("GUI_PEnd"));
 		Assert.Equal(0, Obstacles);
-		h.Do("wait 3.1");
-		Assert.True(MainManager.isPlaying && Play.Shows("GUI_PGame"));
+		Assert.True(h.PlayUntil(() => MainManager.isPlaying, 4.5f));
+		Assert.True(Play.Shows("GUI_PGame"));
 		Assert.Equal("0", h.main.GUI_Bonus.text);
 	}
 
