@@ -52,6 +52,8 @@ public class BarrelTests
 	{
 		Host h = Playing();
 		Assert.True(Play.Shows("PointsMessage") && !Play.Shows("TapToStart"));
+		// The points start at 0 in the frame after their message shows.
+		h.Do("wait 0.01");
 		Assert.Equal("0", h.game.pointsController.GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Equal(1, Play.Count("Sound: GameLoop (loop)"));
 		Assert.False(h.game.enemySpawner.pause || h.game.coinSpawner.pause || h.game.destroyerWall.gameObject.activeSelf);
