@@ -119,12 +119,18 @@ public class RunnerTests
 		Assert.True(MainManager.isPlaying);
 		Assert.Equal(0, Play.Count("Sound: soundHit"));
 
-		// A jump as the obstacle reaches the character comes before the foot is up. When the frame
-		// it starts in is longer, the foot is up first, so the next obstacle gets one too.
+		// A jump as the obstacle reaches the character: where the foot's box, not yet up, meets the
+		// obstacle's, the next frame's trigger hits. When the frame the jump starts in is longer,
+		// the foot is up first and the obstacle passes under, so the next one gets such a jump.
+		Transform foot = h.player.Find("FootCollider");
 		for (int i = 0; i < 10 && MainManager.isPlaying; i++)
 		{
 			Assert.True(h.PlayUntil(() => Play.Ahead<Obstacle>(h, 0.5f, 1.25f, 2) || !MainManager.isPlaying, HitSeconds));
-			h.Do("key Space", "wait 0.5");
+			h.Do("key Space");
+			Bounds reach = new Bounds(foot.position, foot.localScale);
+			bool met = Array.Exists(UnityEngine.Object.FindObjectsOfType<Obstacle>(), o => reach.Intersects(new Bounds(o.transform.position, o.transform.localScale)));
+			h.Do("wait 0.5");
+			Assert.True(!met || !MainManager.isPlaying);
 		}
 		Assert.False(MainManager.isPlaying);
 		Assert.Equal(1, Play.Count("Sound: soundHit"));
