@@ -33,6 +33,11 @@ public class Host
 				Input.Touch();
 				Engine.Frame();
 				break;
+			case "hold":
+				Input.Hold(true);
+				Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+				Input.Hold(false);
+				break;
 			case "key":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
 				Engine.Frame();
@@ -50,7 +55,7 @@ public class Host
 				Show();
 				break;
 			default:
-				Console.WriteLine("Commands: wait S, track, lose, tap, key NAME, camera X Y, type TEXT, click NAME, show");
+				Console.WriteLine("Commands: wait S, track, lose, tap, hold S, key NAME, camera X Y, type TEXT, click NAME, show");
 				break;
 		}
 	}

@@ -91,7 +91,7 @@ public class Bonus : MonoBehaviour
 			Destroy (gameObject, 3);
 
 			plusOneGO.SetActive (true);
-			plusOneGO.transform.DOLocalMoveY (plusOneGO.transform.position.y + 5.0f, 2.0f);
+			plusOneGO.transform.DOLocalMoveY (plusOneGO.transform.localPosition.y + 5.0f, 2.0f);
 			plusOneGO.GetComponent <Renderer>().material.DOFade (0.0f, 2.0f);
 		} else {
 

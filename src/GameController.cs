@@ -388,7 +388,7 @@ public class GameController : MonoBehaviour
 
 	private void OnScreenShot(Texture2D tex)
 	{
-		Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(tex.width/2, tex.height/2));
+		Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 		CameraPicturePanelImage.sprite = sprite;
 
 		// Shows the second camera message once the picture is ready.

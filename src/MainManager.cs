@@ -344,7 +344,7 @@ public class MainManager : MonoBehaviour
 		StopMusic();
 		PlaySound(SoundType.Countdown);
 
-		StartCoroutine(Countdown());
+		StartCoroutine("Countdown");
 	}
 
 	IEnumerator Countdown(){
@@ -641,10 +641,11 @@ public class MainManager : MonoBehaviour
 
 
 	/// <summary>
-	/// Losing the marker ends any run and resets to the intro page.
+	/// Losing the marker ends any run or countdown and resets to the intro page.
 	/// </summary>
 	void GuiMarkerLost(){
 		Debug.Log("GuiMarkerLost :: ");
+		StopCoroutine("Countdown");
 		isPlaying = false;
 		isPausable = false;
 		ClearGame();
@@ -721,9 +722,9 @@ public class MainManager : MonoBehaviour
 				
 
 			if(km > 10){
-				// This fires every frame while km sits on a multiple of 100. The fades restart
-				// each time until km moves on.
-				if(km % 100 == 0){
+				// km sits on a multiple of 100 for several frames; the banner, shown for 3 s, is
+				// started only while it is hidden.
+				if(km % 100 == 0 && !m100Text.transform.parent.gameObject.activeSelf){
 					PlaySound(SoundType.Clic);
 
 					//mostra km

@@ -50,8 +50,9 @@ public class PlayerCharcaterController : MonoBehaviour
 				if (!AudioController.IsPlaying("Run") && !AudioController.IsPlaying("Jump"))
 					AudioController.Play("Run");
 
-				// Fire1 or exactly one touch triggers the dive; two or more fingers do not.
-				if (Input.GetButton("Fire1") || Input.touchCount == 1)
+				// A Fire1 press or exactly one touch as it begins triggers the dive; two or more fingers
+				// do not.
+				if (Input.GetButtonDown("Fire1") || (Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Began))
 				{
 
 					animator.SetBool("Dive", true);

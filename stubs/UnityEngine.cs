@@ -165,7 +165,13 @@ namespace UnityEngine
 		{
 			MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			object result = m.Invoke(this, null);
-			return result is IEnumerator e ? StartCoroutine(e) : null;
+			return result is IEnumerator e ? Engine.StartRoutine(this, e, methodName) : null;
+		}
+
+		// Stops this behaviour's coroutines that were started by this name.
+		public void StopCoroutine(string methodName)
+		{
+			Engine.StopRoutines(this, methodName);
 		}
 	}
 
@@ -173,6 +179,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
+		internal string name;
 		internal float resumeAt;
 		internal bool done;
 	}

@@ -247,24 +247,36 @@ namespace UnityEngine
 
 	public enum KeyCode { None, Space, Escape }
 
+	public enum TouchPhase { Began, Stationary }
+
+	public struct Touch
+	{
+		public TouchPhase phase;
+	}
+
 	public static class Input
 	{
 		static KeyCode nextKey, key;
-		static bool nextTouch, touch;
+		static bool nextTouch, touch, held, began, heldBefore;
 
 		public static bool GetKeyDown(KeyCode k) { return k == key && k != KeyCode.None; }
 		public static int touchCount { get { return touch ? 1 : 0; } }
+		public static Touch GetTouch(int index) { return new Touch { phase = began ? TouchPhase.Began : TouchPhase.Stationary }; }
 		public static bool GetMouseButtonUp(int button) { return touch && button == 0; }
-		public static bool GetButton(string buttonName) { return touch && buttonName == "Fire1"; }
+		public static bool GetButtonDown(string buttonName) { return began && buttonName == "Fire1"; }
 
-		// For the host: a key pressed, or a touch, in the next frame only.
+		// For the host: a key pressed, or a touch, in the next frame only; or a finger held on
+		// from the next frame until it is lifted.
 		public static void PressKey(KeyCode k) { nextKey = k; }
 		public static void Touch() { nextTouch = true; }
+		public static void Hold(bool down) { held = down; }
 
 		internal static void BeginFrame()
 		{
 			key = nextKey;
-			touch = nextTouch;
+			touch = nextTouch || held;
+			began = nextTouch || (held && !heldBefore);
+			heldBefore = held;
 			nextKey = KeyCode.None;
 			nextTouch = false;
 		}
@@ -272,7 +284,7 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			key = KeyCode.None;
-			touch = false;
+			touch = began = false;
 		}
 	}
 

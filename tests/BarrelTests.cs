@@ -82,9 +82,12 @@ public class BarrelTests
 	public void B5_ADiveLetsABarrelRollUnder()
 	{
 		Host h = Playing();
+		// A finger held on dives once, not again each time the run comes back.
+		h.Do("hold 1.5");
+		Assert.Equal(1, Play.Count("Sound: Jump"));
 		Assert.True(h.PlayUntil(() => Play.Ahead<EnemyBarrelController>(h, 1, 2, 0), 8));
 		h.Do("tap");
-		Assert.Equal(1, Play.Count("Sound: Jump"));
+		Assert.Equal(2, Play.Count("Sound: Jump"));
 		Assert.True(h.PlayUntil(() => Play.Ahead<EnemyBarrelController>(h, -3, -0.8f, 0), 1.5f));
 		Assert.Equal(State.PLAY, h.game.current_state);
 	}

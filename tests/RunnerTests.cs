@@ -79,6 +79,11 @@ public class RunnerTests
 		h.Do("lose", "track", "click countdown", "wait 1.1", "lose", "wait 2.5");
 		Assert.False(MainManager.isPlaying);
 		Assert.True(Play.Shows("GUI_PIntro") && !Play.Shows("GUI_PGame") && !Play.Shows("GUI_PCountdown"));
+
+		// Found again within a step of the countdown: the start page stays until countdown is clicked.
+		h.Do("track", "click countdown", "wait 0.5", "lose", "track", "wait 3.5");
+		Assert.False(MainManager.isPlaying);
+		Assert.True(Play.Shows("GUI_PStart") && !Play.Shows("GUI_PGame"));
 	}
 
 	[Fact]
