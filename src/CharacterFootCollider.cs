@@ -8,7 +8,7 @@ public class CharacterFootCollider : MonoBehaviour
 	void OnTriggerEnter(Collider coll)
 	{
 		// Every trigger hit goes to the manager, which raises OnCollisions. cm must be assigned.
-		cm.Colliso (coll);
+		cm.Collide (coll);
 	}
 
 	void OnTriggerExit(Collider coll)

@@ -47,7 +47,7 @@ public class CharacterManager : MonoBehaviour
 		animator.SetBool ("run", true);
 	}
 
-	public void Colliso(Collider coll)
+	public void Collide(Collider coll)
 	{
 		// With no subscribers the collision is dropped.
 		if (OnCollisions != null) {

@@ -249,7 +249,7 @@ public class GameController : MonoBehaviour
 
 				// The Jump animation is started only if the Jump parameter is not already set.
 				if (!playerCharacter.IsRunningHitAnimation())
-					playerCharacter.ShowtHitAnimation ();
+					playerCharacter.ShowHitAnimation ();
 
 				current_state = GameState.ENDING;
 				break;

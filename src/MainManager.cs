@@ -195,7 +195,7 @@ public class MainManager : MonoBehaviour
 			b.gameObject.AddComponent<UIButtons>();
 		}
 
-		PlayInstractions();
+		PlayInstructions();
 
 		pavimentoFull.SetActive(false);
 
@@ -228,7 +228,7 @@ public class MainManager : MonoBehaviour
 		lastTimeBonus = 0;
 		generalVelocity = 1;
 		addedDeads.Clear();
-		DetroyNumberMesh();
+		DestroyNumberMesh();
 		GetNumberMesh(0);
 		foreach(GameObject go in GameObject.FindGameObjectsWithTag("SoundsFx")){
 			Destroy(go);
@@ -798,20 +798,20 @@ public class MainManager : MonoBehaviour
 
 
 			//sposto il numero a movimento della strada
-			float dimenzioni = roadRend.bounds.size.z;
+			float dimensioni = roadRend.bounds.size.z;
 			// This is the fractional part of the scroll mapped onto the road length, so the
 			// distance marker moves with the texture. For a 40-unit road at fraction 0.75 it sits
 			// 0.25 * 40 + 20 = 30 units past the obstacles origin.
-			float tmpPosZLine = (tmpOffTextureY - Mathf.Floor(tmpOffTextureY) - 0.5f) * dimenzioni 
+			float tmpPosZLine = (tmpOffTextureY - Mathf.Floor(tmpOffTextureY) - 0.5f) * dimensioni 
 				+ om.gameObject.transform.position.z 
-				+ (dimenzioni/2);
+				+ (dimensioni/2);
 
 			Vector3 tmpPos = new Vector3(horiLineGO.transform.position.x, horiLineGO.transform.position.y, tmpPosZLine);
 			// A jump of more than 10 units means the fraction wrapped to a new tile. The digits
 			// are rebuilt with the distance rounded to tens: km 37 gives (42 / 10) rounded = 4, so
 			// 40 is shown.
 			if(Mathf.Abs(tmpPos.z - horiLineGO.transform.position.z) > 10){
-				DetroyNumberMesh();
+				DestroyNumberMesh();
 				GetNumberMesh((int)Mathf.Round((km + 5)/10f) * 10);
 			}
 
@@ -1005,7 +1005,7 @@ public class MainManager : MonoBehaviour
 		initOffsetTexture = 0;
 		lastTimeObstacle = 0;
 		lastTimeBonus = 0;
-		DetroyNumberMesh();
+		DestroyNumberMesh();
 		GetNumberMesh(0);
 		foreach(GameObject go in GameObject.FindGameObjectsWithTag("SoundsFx")){
 			Destroy(go);
@@ -1138,7 +1138,7 @@ public class MainManager : MonoBehaviour
 		return null;
 	}
 
-	private void DetroyNumberMesh(){
+	private void DestroyNumberMesh(){
 		// Destroy is deferred to the end of the frame, so childCount stays stable while this loop
 		// runs.
 		for(int i = 0; i < numbersPosition.transform.childCount;i ++){
@@ -1146,7 +1146,7 @@ public class MainManager : MonoBehaviour
 		}
 	}
 
-	private void PlayInstractions(){
+	private void PlayInstructions(){
 		
 		PlayMusic(MusicType.MenuMusic);
 

@@ -109,7 +109,7 @@ public class PlayerCharcaterController : MonoBehaviour
 			animator.SetBool("Jump", false);
 	}
 
-	public void ShowtHitAnimation()
+	public void ShowHitAnimation()
 	{
 		if (animator)
 		{
