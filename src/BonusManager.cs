@@ -34,7 +34,7 @@ public class BonusManager : MonoBehaviour
 				isAddingStars = false;
 				yield break;
 			}
-			GameObject st = (GameObject)Instantiate (star, new Vector3(2.5f, -6.0f, -30.0f), Quaternion.identity);
+			GameObject st = Instantiate (star, new Vector3(2.5f, -6.0f, -30.0f), Quaternion.identity);
 			st.SetActive (true);
 		
 			yield return new WaitForSeconds (0.5f);

@@ -41,7 +41,7 @@ public class CoinController : MonoBehaviour
 		{
 			points.AddPoints(pointsPerCoin);
 
-			GameObject go = Instantiate(coinExplosion, transform.position, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(coinExplosion, transform.position, Quaternion.identity);
 			go.SetActive (true);
 
 			AudioController.Play("CollectCoins");

@@ -45,7 +45,7 @@ public class EnemyBarrelController : MonoBehaviour
 		{
 			Pause();
 
-			GameObject go = Instantiate(barrelExplosion, transform.position, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(barrelExplosion, transform.position, Quaternion.identity);
 			go.SetActive (true);
 
 			// The ENDING state waits until this sound stops before it picks win or loss.

@@ -36,7 +36,7 @@ public class SpawnerController : MonoBehaviour
 
 	void Spawn()
 	{
-		GameObject go = Instantiate(spawnObject, transform.position, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(spawnObject, transform.position, Quaternion.identity);
 		go.SetActive (true);
 	}
 
