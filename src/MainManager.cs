@@ -701,7 +701,7 @@ public class MainManager : MonoBehaviour
 		if(isPlaying){
 			if(Input.GetKeyDown(KeyCode.Space) || (Input.touchCount > 0)){
 				if(!isJumping){
-					debugRend.material.color = new Color(1,0,0);
+					debugRend.material.color = Color.red;
 					Jump();
 				}
 			}
@@ -856,7 +856,7 @@ public class MainManager : MonoBehaviour
 		for(int i = 0; i < 4; i++){
 			GameObject tmpFenceR = Instantiate(fenceItemGO);
 			tmpFenceR.transform.position = fenceInitR.transform.position - 
-				(new Vector3(0,0,1) * 10 * i);
+				(Vector3.forward * 10 * i);
 			tmpFenceR.GetComponent<FenceItem>().isLeft = false;
 			tmpFenceR.GetComponent<FenceItem>().OnFenceItemDestroyed += FenceItemDestroyed;
 
@@ -865,7 +865,7 @@ public class MainManager : MonoBehaviour
 
 			GameObject tmpFenceL = Instantiate(fenceItemGO);
 			tmpFenceL.transform.position = fenceInitL.transform.position - 
-				(new Vector3(0,0,1) * 10 * i);
+				(Vector3.forward * 10 * i);
 			tmpFenceL.GetComponent<FenceItem>().isLeft = true;
 			tmpFenceL.GetComponent<FenceItem>().OnFenceItemDestroyed += FenceItemDestroyed;
 
@@ -885,10 +885,10 @@ public class MainManager : MonoBehaviour
 		// four created in CreateFence.
 		if(left){
 			tmpFence.transform.position = fenceInitL.transform.position - 
-				(new Vector3(0,0,1) * 10 * 4);	
+				(Vector3.forward * 10 * 4);	
 		}else{
 			tmpFence.transform.position = fenceInitR.transform.position - 
-				(new Vector3(0,0,1) * 10 * 4);
+				(Vector3.forward * 10 * 4);
 		}
 		tmpFence.GetComponent<FenceItem>().isLeft = left;
 		tmpFence.GetComponent<FenceItem>().OnFenceItemDestroyed += FenceItemDestroyed;

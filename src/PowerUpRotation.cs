@@ -14,10 +14,10 @@ public class PowerUpRotation : MonoBehaviour
 		// Spins about local y at rotationSpeed degrees per second; reverse flips the direction and
 		// keeps the speed value.
 		if (reverse)
-			transform.Rotate(new Vector3(0, 1, 0) * Time.deltaTime * -rotationSpeed);
+			transform.Rotate(Vector3.up * Time.deltaTime * -rotationSpeed);
 
 		else
-			transform.Rotate(new Vector3(0, 1, 0) * Time.deltaTime * rotationSpeed);
+			transform.Rotate(Vector3.up * Time.deltaTime * rotationSpeed);
 	}
 
 	public void SetRotationSpeed(float speed)
