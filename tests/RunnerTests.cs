@@ -237,8 +237,9 @@ public class RunnerTests
 		Assert.Equal(10, Stars(seen));
 
 		Assert.True(h.PlayUntil(() => Play.Ahead<Obstacle>(h, 2, 25, 2), 10, true));
+		// One made in the last frame is still at its start point and gets its material as it starts.
 		foreach (Obstacle o in UnityEngine.Object.FindObjectsOfType<Obstacle>())
-			Assert.Equal("M_Gold", o.GetComponent<Renderer>().material.name);
+			Assert.True(o.GetComponent<Renderer>().material.name == "M_Gold" || o.transform.position.z < -29);
 		foreach (Bonus b in UnityEngine.Object.FindObjectsOfType<Bonus>())
 			Assert.True(b.renderer.material.name == "M_Gold" || b.transform.position.z < -29);
 
